@@ -1,0 +1,315 @@
+using System.Net;
+using System.Net.Sockets;
+
+namespace total
+{
+    /// <summary>
+    /// A UDP helper. It listens on intListenPort and sends either through the listening UdpClient
+    /// or through a separate socket. Codes: 0 for ok, -1 for failure, -100 for bad setup, -200 for
+    /// a socket error, -999 for a timeout.
+    /// </summary>
+    class ClassUdp
+    {
+        string strOppositeIP = "";
+        int intListenPort;
+        int intOppositePort;
+        UdpClient localUdpClient;
+        IPEndPoint localIPEndPoint;
+        IPEndPoint oppositeIPEndPoint;
+        IPAddress oppositeIPAddress;
+        Socket localSocket;
+
+        public byte[] byteReceiveBuffer;
+        public bool flagReceiveOK;
+        public bool flagWork = true;
+        public bool flagSendOK;
+        public int intReceiveByteLength;
+        public int intReceiveStringLength;
+        public int intID;
+
+        public ClassUdp()
+        {
+
+        }
+
+        public ClassUdp(int intParaID)
+        {
+            intID = intParaID;
+        }
+
+        public int FuncSetLocalPort(int intParaListenPort)
+        {
+            intListenPort = intParaListenPort;
+            return 0;
+        }
+
+        public int FuncSetOppositePort(int intParaOppositePort)
+        {
+            intOppositePort = intParaOppositePort;
+            return 0;
+        }
+
+
+        public int FuncCreateListener() // listen on local machine
+        {
+            if (intListenPort == 0)
+            {
+                return -100;
+            }
+            try
+            {
+                if (localUdpClient == null)
+                {
+                    localUdpClient = new UdpClient(intListenPort);
+                }
+                // Client becomes null after Close, so a closed listener is rebuilt on the same
+                // port.
+                if (localUdpClient.Client == null)
+                {
+                    localUdpClient = new UdpClient(intListenPort);
+                }
+                if (localIPEndPoint == null)
+                {
+                    localIPEndPoint = new IPEndPoint(IPAddress.Any, intListenPort);
+                }
+
+            }
+            catch
+            {
+                return -1;
+            }
+            return 0;
+        }
+
+        public int FuncCreateListener(int intParaListenPort)
+        {
+            if (intParaListenPort <= 0)
+            {
+                return -100;
+            }
+            else
+            {
+                intListenPort = intParaListenPort;
+            }
+            try
+            {
+                if (localUdpClient == null)
+                {
+                    localUdpClient = new UdpClient(intListenPort);
+                }
+                if (localUdpClient.Client == null)
+                {
+                    localUdpClient = new UdpClient(intListenPort);
+                }
+                if (localIPEndPoint == null)
+                {
+                    localIPEndPoint = new IPEndPoint(IPAddress.Any, intListenPort);
+                }
+
+            }
+            catch
+            {
+                return -1;
+            }
+            return 0;
+        }
+
+        public int FuncCloseListener()
+        {
+            if (localUdpClient != null)
+            {
+                localUdpClient.Close();
+            }
+            return 0;
+        }
+
+        /// <summary>
+        /// Copies at most byteMsg.Length bytes into the caller's array. intReceiveByteLength keeps
+        /// the full datagram size, so a return larger than byteMsg.Length means the datagram was
+        /// cut. Receive blocks with no timeout unless one was set earlier.
+        /// </summary>
+        public int FuncReceiveByteMsg(params byte[] byteMsg)
+        {
+            if (localIPEndPoint != null)
+            {
+                byteReceiveBuffer = localUdpClient.Receive(ref localIPEndPoint);
+                int intCopyLength = byteReceiveBuffer.Length;
+                if (byteMsg == null)
+                {
+                    intCopyLength = 0;
+                }
+                else if (intCopyLength > byteMsg.Length)
+                {
+                    intCopyLength = byteMsg.Length;
+                }
+                for (int i = 0; i < intCopyLength; i++)
+                {
+                    byteMsg[i] = byteReceiveBuffer[i];
+                }
+                intReceiveByteLength = byteReceiveBuffer.Length;
+                return 0;
+            }
+            else
+            {
+                return -1;
+            }
+        }
+
+        public int FuncReceiveStringMsg(ref string strMsg)
+        {
+            if (localIPEndPoint != null)
+            {
+                byteReceiveBuffer = localUdpClient.Receive(ref localIPEndPoint);
+                strMsg = System.Text.Encoding.ASCII.GetString(byteReceiveBuffer, 0, byteReceiveBuffer.Length);
+                intReceiveStringLength = strMsg.Length;
+                return 0;
+            }
+            else
+            {
+                return -1;
+            }
+        }
+
+        public int FuncReceiveByteMsgByTimeout(int intTimeoutSec)
+        {
+            if (localIPEndPoint != null)
+            {
+                // ReceiveTimeout is in milliseconds, so intTimeoutSec acts as milliseconds; 0
+                // means wait forever. The setting stays on the socket for later plain receives.
+                localUdpClient.Client.ReceiveTimeout = intTimeoutSec;
+                try
+                {
+                    byteReceiveBuffer = localUdpClient.Receive(ref localIPEndPoint);
+                    intReceiveByteLength = byteReceiveBuffer.Length;
+                }
+                catch (SocketException e)
+                {
+                    // 10060 is WSAETIMEDOUT, a timeout with no datagram, which is reported
+                    // separately from real errors.
+                    if (e.ErrorCode == 10060)
+                    {
+                        return -999; //not error
+                    }
+                    else
+                    {
+                        return -200; //error
+                    }
+                }
+                return 0;
+            }
+            else
+            {
+                return -100;
+            }
+        }
+
+        public int FuncReceiveStringMsgByTimeout(int intTimeoutSec, ref string strMsg)
+        {
+            if (localIPEndPoint != null)
+            {
+                localUdpClient.Client.ReceiveTimeout = intTimeoutSec;
+                try
+                {
+                    byteReceiveBuffer = localUdpClient.Receive(ref localIPEndPoint);
+                }
+                catch (SocketException e)
+                {
+                    // After a timeout, the previous byteReceiveBuffer is decoded again and 0 is
+                    // returned. Before the first datagram it is null, and GetString throws.
+                    if (e.ErrorCode == 10060)
+                    {
+                        //no operation
+                    }
+                    else
+                    {
+                        return -200;
+                    }
+                }
+                strMsg = System.Text.Encoding.ASCII.GetString(byteReceiveBuffer, 0, byteReceiveBuffer.Length);
+                return 0;
+            }
+            else
+            {
+                return -1;
+            }
+        }
+
+        public int FuncCreateConnect(string strParaOppositeIP, int intParaOppositePort)
+        {
+            if (intParaOppositePort <= 0 || strParaOppositeIP == "")
+            {
+                return -100;
+            }
+            try
+            {
+                strOppositeIP = strParaOppositeIP;
+                intOppositePort = intParaOppositePort;
+                oppositeIPAddress = IPAddress.Parse(strParaOppositeIP);
+                oppositeIPEndPoint = new IPEndPoint(oppositeIPAddress, intOppositePort);
+                localSocket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+            }
+            catch
+            {
+                return -1;
+            }
+            return 0;
+        }
+
+        public int FuncSendByteMsg(byte[] byteMsg, int intLenOfbyteMsg, string strParaOppositeIP, int intParaOppositPort)
+        {
+            // localUdpClient must already exist, so FuncCreateListener has to run first. Otherwise
+            // the null dereference throws before the try block.
+            if (localUdpClient.Client == null)
+            {
+                int i = FuncCreateConnect(strParaOppositeIP, intParaOppositPort);
+                if (i != 0)
+                {
+                    return i;
+                }
+            }
+            try
+            {
+                if (localUdpClient.Client == null)
+                {
+                    // SendTo sends the whole array and ignores intLenOfbyteMsg. The target is the
+                    // endpoint stored by FuncCreateConnect.
+                    localSocket.SendTo(byteMsg, oppositeIPEndPoint);
+                }
+                else
+                {
+                    localUdpClient.Send(byteMsg, intLenOfbyteMsg, strParaOppositeIP, intParaOppositPort);
+                }
+            }
+            catch
+            {
+                return -1;
+            }
+            return 0;
+        }
+
+        public int FuncSendStringMsg(string strMsg, string strParaOppositeIP, int intParaListenPort)
+        {
+            byte[] byteMsgToBeSend = System.Text.Encoding.ASCII.GetBytes(strMsg);
+            int SendByteLength = byteMsgToBeSend.Length;
+            return FuncSendByteMsg(byteMsgToBeSend, SendByteLength, strParaOppositeIP, intParaListenPort);
+        }
+
+
+        /// <summary>
+        /// Sends to the stored peer. FuncSetOppositePort alone leaves strOppositeIP as "", so the
+        /// send fails unless FuncCreateConnect has stored an address.
+        /// </summary>
+        public int FuncSendByteMsg(byte[] byteMsg, int intMsgLength)
+        {
+            return FuncSendByteMsg(byteMsg, intMsgLength, strOppositeIP, intOppositePort);
+        }
+
+        public int FuncSendStringMsg(string strMsg)
+        {
+            byte[] byteMsgToBeSend = System.Text.Encoding.ASCII.GetBytes(strMsg);
+            int SendByteLength = byteMsgToBeSend.Length;
+            return FuncSendByteMsg(byteMsgToBeSend, SendByteLength, strOppositeIP, intOppositePort);
+        }
+
+    }
+}
