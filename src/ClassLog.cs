@@ -266,8 +266,11 @@ namespace total
                     {
                         if (sw != null)
                         {
-                            // A string array concatenates as its type name, not its elements.
-                            sw.WriteLine(strLogTime + " " + ParaStrInfo);
+                            // Each element is written as its own line with the mode's time prefix.
+                            foreach (string strLine in ParaStrInfo)
+                            {
+                                sw.WriteLine(strLogTime + " " + strLine);
+                            }
                             sw.Flush();
                         }
                     }
@@ -277,7 +280,10 @@ namespace total
 
                         if ((logFile != null) && (sw != null))
                         {
-                            sw.WriteLine(strLogTime + " " + ParaStrInfo);
+                            foreach (string strLine in ParaStrInfo)
+                            {
+                                sw.WriteLine(strLogTime + " " + strLine);
+                            }
                             sw.Flush();
                         }
                     }
@@ -352,15 +358,11 @@ namespace total
                 TimerStamp = DateTime.Now;
             }
 
-            // This overwrites the whole file at strFilePath with the given lines, even though
-            // logFile has it open.
+            // The log's own stream is closed so the whole file can be overwritten with the given
+            // lines; it is then reopened at its end, so later lines follow them.
+            FuncCloseLog();
             File.WriteAllLines(strFilePath, ParaStrInfo);
-
-            if (logFile != null && sw != null)
-            {
-                sw.WriteLine(strLogTime + " " + ParaStrInfo);
-                sw.Flush();
-            }
+            FuncCreateFile();
         }
 
         public void FucClearLog()

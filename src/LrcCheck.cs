@@ -6,6 +6,13 @@ namespace total
 {
     class LrcCheck
     {
+        /// <summary>
+        /// 十六进制字符的数值，非十六进制字符为-1
+        /// </summary>
+        private static int FuncHexDigit(byte ParaByteChar)
+        {
+            return "0123456789ABCDEF".IndexOf(char.ToUpper((char)ParaByteChar));
+        }
         private byte GetCheckCode(char[] pSendBuf, int nEnd)
         {
             byte bSum = (byte)0;
@@ -136,11 +143,11 @@ namespace total
 
             if (!ParaFlagMotoMode)
             {
-                // Subtracting 48 turns the characters '0' to '9' into 0 to 9 before they are
-                // compared with the high and low halves of the computed code.
-                if (ParaByteReceiveBuf[ParaintBeginPos + ParaIntDataLength - 2] - 48 !=
+                // The two characters are read as hex digits, '0' to '9' and 'A' to 'F', before they
+                // are compared with the high and low halves of the computed code.
+                if (FuncHexDigit(ParaByteReceiveBuf[ParaintBeginPos + ParaIntDataLength - 2]) !=
                     (byte)(usLRCReceived / 16) ||
-                    ParaByteReceiveBuf[ParaintBeginPos + ParaIntDataLength - 1] - 48 !=
+                    FuncHexDigit(ParaByteReceiveBuf[ParaintBeginPos + ParaIntDataLength - 1]) !=
                     (byte)(usLRCReceived % 16))
                     return false;
                 else
@@ -150,9 +157,9 @@ namespace total
             {
                 // In Motorola mode the low half is read from the first character and the high half
                 // from the second.
-                if (ParaByteReceiveBuf[ParaintBeginPos + ParaIntDataLength - 1] - 48 !=
+                if (FuncHexDigit(ParaByteReceiveBuf[ParaintBeginPos + ParaIntDataLength - 1]) !=
                     (byte)(usLRCReceived / 16) ||
-                    ParaByteReceiveBuf[ParaintBeginPos + ParaIntDataLength - 2] - 48 !=
+                    FuncHexDigit(ParaByteReceiveBuf[ParaintBeginPos + ParaIntDataLength - 2]) !=
                     (byte)(usLRCReceived % 16))
                     return false;
                 else

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using NPlot;
 using System.Windows.Forms.DataVisualization.Charting;
 using System.Threading;
 using System.Security.Cryptography;
@@ -98,10 +97,6 @@ namespace total
                         DateTime newDate = DateTime.Now;
                         // Returning here ends the plotting thread for good, not just this pass.
                         if (chart1.Series.Count <= 0)
-                        {
-                            return;
-                        }
-                        if (sum > 1)
                         {
                             return;
                         }

@@ -14,6 +14,10 @@ namespace total
         [STAThread]
         static void Main()
         {
+            if (!FuncProtect())
+            {
+                return;
+            }
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
             Application.Run(new Main());

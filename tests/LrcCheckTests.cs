@@ -1,0 +1,46 @@
+using System.Text;
+using Xunit;
+
+namespace total.Tests
+{
+    public class LrcCheckTests
+    {
+        static bool Check(string ParaStrMessage, bool ParaFlagMotoMode)
+        {
+            byte[] byteMessage = Encoding.ASCII.GetBytes(ParaStrMessage);
+            return LrcCheck.FuncCheckLRC(byteMessage, 0, byteMessage.Length, ParaFlagMotoMode);
+        }
+
+        [Fact]
+        public void Lrc8LeavesOutTheFirstByteAndNegatesTheSum()
+        {
+            Assert.Equal(0xED, LrcCheck.LRC8(new byte[] { 0x01, 0x03, 0x10 }, 3));
+            Assert.Equal(0xED, LrcCheck.LRC8("01 03 10", 8));
+            Assert.Equal(0x00, LrcCheck.LRC8(new byte[] { 0x55 }, 1));
+        }
+
+        [Fact]
+        public void AddedCodeChecksInBothDigitOrders()
+        {
+            string strMessage = "";
+            LrcCheck.FuncAddLRC("01 03 00 0A", ref strMessage, false);
+            Assert.Equal("01 03 00 0A F3", strMessage);
+            Assert.True(Check(strMessage, false));
+            Assert.False(Check(strMessage, true));
+
+            LrcCheck.FuncAddLRC("01 03 00 0A", ref strMessage, true);
+            Assert.Equal("01 03 00 0A 3F", strMessage);
+            Assert.True(Check(strMessage, true));
+            Assert.False(Check(strMessage, false));
+        }
+
+        [Fact]
+        public void CorruptedOrShortMessagesFail()
+        {
+            Assert.False(Check("01 03 00 0B F3", false));
+            Assert.False(Check("01 03 00 0A F4", false));
+            Assert.False(Check("01 03 00 0A G3", false));
+            Assert.False(Check("F3", false));
+        }
+    }
+}
