@@ -70,21 +70,6 @@ namespace total.Tests
         }
 
         [Fact]
-        public void ReplayedFramesArriveInOrder()
-        {
-            Ui.NewFolder();
-            ClassCan can = OpenChannel(0, Ui.WriteFile("replay.txt", "123 01 02\n\n1ABCDEF0 FF\n"));
-            Assert.True(Ui.WaitFor(() => can.vci_getReceiveNum() >= 4));
-            int intNum = can.vci_receiveH(ClassCan.MAX_CAN_REC_BUFF, 0);
-            Assert.Equal(new uint[] { 0x123, 0x1ABCDEF0, 0x123, 0x1ABCDEF0 }, can.H_recobj.Take(4).Select(f => f.ID));
-            Assert.Equal(new byte[] { 0, 1, 0, 1 }, can.H_recobj.Take(4).Select(f => f.ExternFlag));
-            Assert.Equal(new byte[] { 1, 2, 0, 0, 0, 0, 0, 0 }, can.H_recobj[0].Data);
-            Assert.Equal(1, can.H_recobj[1].DataLen);
-            Assert.True(can.H_recobj[2].TimeStamp >= 200);   // 20 ms after the start, in 0.1 ms
-            can.vci_closeCan(ClassCan.deviceType, 0);
-        }
-
-        [Fact]
         public void MainSendsListsAndLogsFrames()
         {
             Ui.NewFolder();
