@@ -64,11 +64,8 @@ namespace total
             {
                 Ping p = new Ping();
 
-                // Only an exception gives false. A ping that times out still returns true, since
-                // the reply status is not checked.
-                p.Send(strIP, 1000);
-
-                return true;
+                // Only a reply with status Success gives true; a timeout or an exception gives false.
+                return p.Send(strIP, 1000).Status == IPStatus.Success;
             }
 
             catch

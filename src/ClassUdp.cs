@@ -271,9 +271,9 @@ namespace total
             {
                 if (localUdpClient.Client == null)
                 {
-                    // SendTo sends the whole array and ignores intLenOfbyteMsg. The target is the
-                    // endpoint stored by FuncCreateConnect.
-                    localSocket.SendTo(byteMsg, oppositeIPEndPoint);
+                    // SendTo sends the first intLenOfbyteMsg bytes. The target is the endpoint
+                    // stored by FuncCreateConnect.
+                    localSocket.SendTo(byteMsg, intLenOfbyteMsg, SocketFlags.None, oppositeIPEndPoint);
                 }
                 else
                 {

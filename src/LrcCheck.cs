@@ -65,9 +65,7 @@ namespace total
         public static byte LRC8(byte[] data, int nEnd)
         {
             byte bSum = 0;
-            // The loop starts at index 1, so data[0] never enters the sum; for bytes 01 03 10 only
-            // 03 and 10 are added.
-            for (int i = 1; i < nEnd; i++)
+            for (int i = 0; i < nEnd; i++)
             {
                 bSum += data[i];
                 //采用的是累加和，而不是异或
@@ -145,9 +143,9 @@ namespace total
             {
                 // The two characters are read as hex digits, '0' to '9' and 'A' to 'F', before they
                 // are compared with the high and low halves of the computed code.
-                if (FuncHexDigit(ParaByteReceiveBuf[ParaintBeginPos + ParaIntDataLength - 2]) !=
+                if (FuncHexDigit(ParaByteReceiveBuf[ParaIntDataLength - 2]) !=
                     (byte)(usLRCReceived / 16) ||
-                    FuncHexDigit(ParaByteReceiveBuf[ParaintBeginPos + ParaIntDataLength - 1]) !=
+                    FuncHexDigit(ParaByteReceiveBuf[ParaIntDataLength - 1]) !=
                     (byte)(usLRCReceived % 16))
                     return false;
                 else
@@ -157,9 +155,9 @@ namespace total
             {
                 // In Motorola mode the low half is read from the first character and the high half
                 // from the second.
-                if (FuncHexDigit(ParaByteReceiveBuf[ParaintBeginPos + ParaIntDataLength - 1]) !=
+                if (FuncHexDigit(ParaByteReceiveBuf[ParaIntDataLength - 1]) !=
                     (byte)(usLRCReceived / 16) ||
-                    FuncHexDigit(ParaByteReceiveBuf[ParaintBeginPos + ParaIntDataLength - 2]) !=
+                    FuncHexDigit(ParaByteReceiveBuf[ParaIntDataLength - 2]) !=
                     (byte)(usLRCReceived % 16))
                     return false;
                 else

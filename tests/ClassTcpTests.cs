@@ -1,3 +1,4 @@
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -90,6 +91,19 @@ namespace total.Tests
             Assert.False(tcp.IsRightIP("1.2.3"));
             Assert.False(tcp.IsRightIP("a.b.c.d"));
             Assert.True(ClassTcp.isPingIP("127.0.0.1"));
+
+            // With echo requests ignored 127.0.0.1 gives no answer: the ping times out.
+            string strIgnoreEcho = "/proc/sys/net/ipv4/icmp_echo_ignore_all";
+            string strOldValue = File.ReadAllText(strIgnoreEcho);
+            File.WriteAllText(strIgnoreEcho, "1");
+            try
+            {
+                Assert.False(ClassTcp.isPingIP("127.0.0.1"));
+            }
+            finally
+            {
+                File.WriteAllText(strIgnoreEcho, strOldValue);
+            }
         }
     }
 }

@@ -56,6 +56,9 @@ namespace total.Tests
             Assert.Equal(0, sender.FuncSendStringMsg("via socket"));
             Assert.Equal(0, receiver.FuncReceiveByteMsgByTimeout(1000));
             Assert.Equal(10, receiver.intReceiveByteLength);
+            Assert.Equal(0, sender.FuncSendByteMsg(new byte[] { 9, 8, 7, 6 }, 3));
+            Assert.Equal(0, receiver.FuncReceiveByteMsgByTimeout(1000));
+            Assert.Equal(3, receiver.intReceiveByteLength);
             receiver.FuncCloseListener();
         }
 
