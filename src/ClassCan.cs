@@ -174,9 +174,9 @@ namespace total
             // passed to the driver, so each call asks for up to 10000 frames.
             pt = Marshal.AllocHGlobal((Marshal.SizeOf(typeof(VCI_CAN_OBJ))) * Convert.ToInt32(MAX_CAN_REC_BUFF));
             intCANRecNum = VCI_Receive(m_deviceType, m_deviceInd, m_canPort, pt, MAX_CAN_REC_BUFF, WaitTime);
-            // The loop is bounded by both the driver count and the array size, so a count of
-            // 0xffffffff copies at most MAX_CAN_REC_BUFF frames instead of running past H_recobj.
-            for (UInt32 i = 0; i < intCANRecNum && i < MAX_CAN_REC_BUFF; i++)
+            // The loop is bounded by both the driver count and the array size; the error value
+            // 0xffffffff copies nothing, since the buffer then holds no frames.
+            for (UInt32 i = 0; intCANRecNum != 0xffffffff && i < intCANRecNum && i < MAX_CAN_REC_BUFF; i++)
             {
                 H_recobj[i] = (VCI_CAN_OBJ)Marshal.PtrToStructure((IntPtr)(pt.ToInt64() + i * Marshal.SizeOf(typeof(VCI_CAN_OBJ))), typeof(VCI_CAN_OBJ));
             }
@@ -286,16 +286,19 @@ namespace total
 
         public uint vci_send(uint DeviceType, uint DeviceInd, uint CANInd)
         {
-            // Exactly one frame, m_sendobj, is sent; on failure the error is read from the stored
-            // channel fields, not from the arguments given here, so the code returned may belong
-            // to another channel.
+            // Exactly one frame, m_sendobj, is sent; on failure the error is read from the channel
+            // given here.
             if (VCI_Transmit(DeviceType, DeviceInd, CANInd, ref m_sendobj, 1) == 1)
             {
                 return 0;
             }
-            // The returned value is the driver error code, which may be 0 if none is recorded,
-            // making a failed send indistinguishable from success.
-            VCI_ReadErrInfo(m_deviceType, m_deviceInd, m_canPort, ref m_errobj);
+            // The returned value is the driver error code, or 2000 if none is recorded, so a
+            // failed send never returns the success code 0.
+            VCI_ReadErrInfo(DeviceType, DeviceInd, CANInd, ref m_errobj);
+            if (m_errobj.ErrCode == 0)
+            {
+                return 2000;
+            }
             return m_errobj.ErrCode;
         }
         public uint vci_send()
@@ -305,6 +308,10 @@ namespace total
                 return 0;
             }
             VCI_ReadErrInfo(m_deviceType, m_deviceInd, m_canPort, ref m_errobj);
+            if (m_errobj.ErrCode == 0)
+            {
+                return 2000;
+            }
             return m_errobj.ErrCode;
         }
     }

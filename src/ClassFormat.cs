@@ -141,15 +141,14 @@ namespace total
 
             if (strSplit == "") //按照长度等
             {
-                // The count comes from the untrimmed length, while the cutting works on the
-                // trimmed text. Leading or trailing spaces can therefore make Substring run past
-                // the end. ParaIntSplitIndivid must not be zero.
-                for (i = 0; i < strLine.Length / ParaIntSplitIndivid; i++)
+                // The count comes from the trimmed text, the same text that is cut.
+                // ParaIntSplitIndivid must not be zero.
+                for (i = 0; i < strLine.Trim().Length / ParaIntSplitIndivid; i++)
                 {
                     strElement[i] = strTemp.Substring(0, ParaIntSplitIndivid); //原理：一个数据一个数据截取
                     strTemp = strTemp.Substring(ParaIntSplitIndivid);
                 }
-                if (strLine.Length % ParaIntSplitIndivid != 0)
+                if (strLine.Trim().Length % ParaIntSplitIndivid != 0)
                 {
                     strElement[i] = strTemp;
                     i++;

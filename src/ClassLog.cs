@@ -209,10 +209,11 @@ namespace total
                 }
 
                 // The size is read from disk after each flush, so it includes every line written
-                // so far. The old stream is not closed before the grown file is opened.
+                // so far. The old stream is closed before the grown file is opened.
                 FileInfo fi = new FileInfo(strFilePath);
                 if (fi.Length >  MAX_FILE_SIZE)
                 {
+                    FuncCloseLog();
                     SetFileGrowName();
                     FuncCreateFile();
                 }

@@ -62,10 +62,11 @@ namespace total
         {
             try
             {
-                Ping p = new Ping();
-
-                // Only a reply with status Success gives true; a timeout or an exception gives false.
-                return p.Send(strIP, 1000).Status == IPStatus.Success;
+                using (Ping p = new Ping())
+                {
+                    // Only a reply with status Success gives true; a timeout or an exception gives false.
+                    return p.Send(strIP, 1000).Status == IPStatus.Success;
+                }
             }
 
             catch
@@ -197,6 +198,7 @@ namespace total
             if (localServerTcpClient != null)
             {
                 localServerTcpClient.Close();
+                localManyNetworkStream = null;
                 flagSeverHasConnect = false;
             }
             return 0;
@@ -409,8 +411,8 @@ namespace total
                 }
                 if (flagSeverHasConnect) // send
                 {
-                    // The cached stream may belong to an earlier client; after a reconnect, writes
-                    // go to the old stream and fail with -1.
+                    // The cached stream is dropped when its client is closed, so after a reconnect
+                    // the new client's stream is fetched here.
                     if (localManyNetworkStream == null)
                     {
                         localManyNetworkStream = localServerTcpClient.GetStream();

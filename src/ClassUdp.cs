@@ -214,11 +214,10 @@ namespace total
                 }
                 catch (SocketException e)
                 {
-                    // After a timeout, the previous byteReceiveBuffer is decoded again and 0 is
-                    // returned. Before the first datagram it is null, and GetString throws.
+                    // A timeout with no datagram gives -999, as in FuncReceiveByteMsgByTimeout.
                     if (e.ErrorCode == 10060)
                     {
-                        //no operation
+                        return -999; //not error
                     }
                     else
                     {
@@ -246,6 +245,10 @@ namespace total
                 intOppositePort = intParaOppositePort;
                 oppositeIPAddress = IPAddress.Parse(strParaOppositeIP);
                 oppositeIPEndPoint = new IPEndPoint(oppositeIPAddress, intOppositePort);
+                if (localSocket != null)
+                {
+                    localSocket.Close();
+                }
                 localSocket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
             }
             catch
@@ -257,9 +260,9 @@ namespace total
 
         public int FuncSendByteMsg(byte[] byteMsg, int intLenOfbyteMsg, string strParaOppositeIP, int intParaOppositPort)
         {
-            // localUdpClient must already exist, so FuncCreateListener has to run first. Otherwise
-            // the null dereference throws before the try block.
-            if (localUdpClient.Client == null)
+            // Without a listener, or with a closed one, the message goes through the socket of
+            // FuncCreateConnect.
+            if (localUdpClient == null || localUdpClient.Client == null)
             {
                 int i = FuncCreateConnect(strParaOppositeIP, intParaOppositPort);
                 if (i != 0)
@@ -269,7 +272,7 @@ namespace total
             }
             try
             {
-                if (localUdpClient.Client == null)
+                if (localUdpClient == null || localUdpClient.Client == null)
                 {
                     // SendTo sends the first intLenOfbyteMsg bytes. The target is the endpoint
                     // stored by FuncCreateConnect.

@@ -11,8 +11,9 @@ using System.Resources;
 namespace total
 {
     /// <summary>
-    /// Window that plots one selected CAN signal. A background thread appends data to chart1 while
-    /// checkBox_showGraph is checked, and comboBox1 picks the "OverView" or "Follow" view.
+    /// Window that plots one selected CAN signal. A background thread has each data batch appended
+    /// to chart1 on the window's thread while checkBox_showGraph is checked, and comboBox1 picks
+    /// the "OverView" or "Follow" view.
     /// </summary>
     public class OscilloscopeForm : Form 
     {
@@ -31,7 +32,7 @@ namespace total
         public static Random myRandom = new Random(200);
         public static double[] testDataArray = new double[1];
         public static double[] testTimeArray = new double[1];
-        public static bool cmdThreadClose = false;
+        public bool cmdThreadClose = false;
 
         private System.ComponentModel.IContainer components = null;
         private System.Windows.Forms.Panel panel1;
@@ -100,34 +101,48 @@ namespace total
                         {
                             return;
                         }
-                        Series series = chart1.Series[0];
-                        if (comboBox1.SelectedItem.ToString() == "OverView")
+                        // The chart and the view box belong to the window's thread, so the batch is
+                        // added there, and this thread waits until it is.
+                        Invoke((MethodInvoker)delegate
                         {
-                            double[] newDataArray = new double[MAX_batch_LEN];
-                            // Precondition: testDataArray must hold at least MAX_batch_LEN values,
-                            // otherwise Array.Copy throws ArgumentException.
-                            Array.Copy(testDataArray, newDataArray, MAX_batch_LEN);
-                            series.Points.Add(newDataArray);
-                            chart1.ChartAreas[0].AxisX.ScaleView.Position = 1;
-                            if (asum>MAX_batch_LEN)
+                            Series series = chart1.Series[0];
+                            // The view is read from the box's text, which typing can leave without
+                            // a selected item.
+                            if (comboBox1.Text == "OverView")
                             {
-                                double d1;
-                                d1 = chart1.ChartAreas[0].AxisX.Maximum;
-                                d1 = ((sum/MAX_batch_LEN)+1)*MAX_batch_LEN;
-                                chart1.ChartAreas[0].AxisX.Interval = d1 /MAX_batch_LEN;
+                                double[] newDataArray = new double[MAX_batch_LEN];
+                                // Precondition: testDataArray must hold at least MAX_batch_LEN values,
+                                // otherwise Array.Copy throws ArgumentException.
+                                Array.Copy(testDataArray, newDataArray, MAX_batch_LEN);
+                                // One point for each value of the batch.
+                                foreach (double dbleData in newDataArray)
+                                {
+                                    series.Points.Add(dbleData);
+                                }
+                                chart1.ChartAreas[0].AxisX.ScaleView.Position = 1;
+                                if (asum>MAX_batch_LEN)
+                                {
+                                    double d1;
+                                    d1 = chart1.ChartAreas[0].AxisX.Maximum;
+                                    d1 = ((sum/MAX_batch_LEN)+1)*MAX_batch_LEN;
+                                    chart1.ChartAreas[0].AxisX.Interval = d1 /MAX_batch_LEN;
+                                }
+                                chart1.ChartAreas[0].AxisX.ScaleView.Size = asum*(1+(1.0/MAX_batch_LEN));
                             }
-                            chart1.ChartAreas[0].AxisX.ScaleView.Size = asum*(1+(1/MAX_batch_LEN));
-                        }
-                        if (comboBox1.SelectedItem.ToString() == "Follow")
-                        {
-                            double[] newDataArray = new double[MAX_batch_LEN];
-                            Array.Copy(testDataArray,newDataArray,MAX_batch_LEN);
-                            series.Points.Add(newDataArray);
-                            chart1.ChartAreas[0].AxisX.Interval = 1;
-                            // Follow keeps the view one batch wide, so only the latest
-                            // MAX_batch_LEN points are visible.
-                            chart1.ChartAreas[0].AxisX.ScaleView.Size = MAX_batch_LEN;
-                        }
+                            if (comboBox1.Text == "Follow")
+                            {
+                                double[] newDataArray = new double[MAX_batch_LEN];
+                                Array.Copy(testDataArray,newDataArray,MAX_batch_LEN);
+                                foreach (double dbleData in newDataArray)
+                                {
+                                    series.Points.Add(dbleData);
+                                }
+                                chart1.ChartAreas[0].AxisX.Interval = 1;
+                                // Follow keeps the view one batch wide, so only the latest
+                                // MAX_batch_LEN points are visible.
+                                chart1.ChartAreas[0].AxisX.ScaleView.Size = MAX_batch_LEN;
+                            }
+                        });
                         // Cleared only after the batch is copied and added, so the next time the
                         // flag is set it marks a new batch.
                         Main.flagGraphDataFinish = false;
@@ -284,8 +299,10 @@ namespace total
 
         private void OscilloscopeForm_FormClosed(object sender, FormClosedEventArgs e)
         {
-            // Same effect on Main.flagGraphON as unchecking the box.
+            // Same effect on Main.flagGraphON as unchecking the box. The plotting thread of this
+            // window ends within one sleep period.
             Main.flagGraphON = false;
+            cmdThreadClose = true;
         }
 
         /// <summary>

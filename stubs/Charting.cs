@@ -129,7 +129,8 @@ namespace System.Windows.Forms.DataVisualization.Charting
     }
 
     /// <summary>
-    /// 点的Y值，按加入顺序；可由绘图线程加入，加入后重绘
+    /// 点的Y值，按加入顺序；可由绘图线程加入，加入后重绘。
+    /// Add每次只加一个点，折线只画它的第一个Y值
     /// </summary>
     public class DataPointCollection
     {
@@ -140,7 +141,7 @@ namespace System.Windows.Forms.DataVisualization.Charting
         {
             lock (listY)
             {
-                listY.AddRange(ParaDbleY);
+                listY.Add(ParaDbleY[0]);
             }
             chart?.FuncRepaint();
         }

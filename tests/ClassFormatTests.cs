@@ -52,6 +52,10 @@ namespace total.Tests
             format.FuncDecodeLine("ABCDE", "", 2, ref intPartNum);
             Assert.Equal(3, intPartNum);
             Assert.Equal("E", format.strElement[2]);
+            // The count comes from the trimmed text, as the cutting does.
+            format.FuncDecodeLine(" ABCD ", "", 2, ref intPartNum);
+            Assert.Equal(2, intPartNum);
+            Assert.Equal("CD", format.strElement[1]);
 
             string strDest = "";
             format.FuncExtendSplitInString("ABCDEF", " ", 2, ref strDest);

@@ -45,6 +45,14 @@ namespace total.Tests
             client.FuncCloseClient();
             Assert.Equal(-200, server.FuncServerReceiveByteMsg());
             Assert.False(server.flagSeverHasConnect);
+
+            // A new client is written through its own stream, not the closed one's.
+            ClassTcp clientAgain = new ClassTcp("127.0.0.1", intPort);
+            Assert.Equal(0, clientAgain.FuncCreateClient());
+            System.Threading.Thread.Sleep(100);
+            Assert.Equal(0, server.FuncServerSendStringMsg("again"));
+            Assert.Equal(0, clientAgain.FuncClientReceiveByteMsg());
+            Assert.Equal("again", Encoding.ASCII.GetString(clientAgain.byteReceiveBuffer, 0, clientAgain.intReceiveByteLength));
             server.FuncCloseServer();
         }
 

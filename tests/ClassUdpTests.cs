@@ -38,6 +38,8 @@ namespace total.Tests
             Assert.Equal(0, sender.FuncSendStringMsg("again", "127.0.0.1", intPort));
             Assert.Equal(0, receiver.FuncReceiveStringMsgByTimeout(1000, ref strMsg));
             Assert.Equal("again", strMsg);
+            // A timeout gives -999, not the previous message.
+            Assert.Equal(-999, receiver.FuncReceiveStringMsgByTimeout(100, ref strMsg));
             receiver.FuncCloseListener();
             sender.FuncCloseListener();
         }
@@ -59,6 +61,13 @@ namespace total.Tests
             Assert.Equal(0, sender.FuncSendByteMsg(new byte[] { 9, 8, 7, 6 }, 3));
             Assert.Equal(0, receiver.FuncReceiveByteMsgByTimeout(1000));
             Assert.Equal(3, receiver.intReceiveByteLength);
+
+            // A sender that never listened sends through its socket too.
+            ClassUdp senderOnly = new ClassUdp();
+            Assert.Equal(0, senderOnly.FuncCreateConnect("127.0.0.1", intPort));
+            Assert.Equal(0, senderOnly.FuncSendStringMsg("only"));
+            Assert.Equal(0, receiver.FuncReceiveByteMsgByTimeout(1000));
+            Assert.Equal(4, receiver.intReceiveByteLength);
             receiver.FuncCloseListener();
         }
 
