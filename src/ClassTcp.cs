@@ -17,14 +17,14 @@ namespace total
         IPAddress localAddress;
         TcpClient localServerTcpClient;
         TcpClient localClientTcpClient;
-        NetworkStream localManyNetworkStream;
+        NetworkStream localServerNetworkStream;
         NetworkStream localClientNetworkStream;
         TcpListener localTcpListener;
         public byte[] byteSendBuffer = new byte[MAX_TCP_BUF_LENGTH];
         public byte[] byteReceiveBuffer = new byte[MAX_TCP_BUF_LENGTH];
         public bool flagListener = false;
         public bool flagClient = false;
-        public bool flagSeverHasConnect = false;
+        public bool flagServerHasConnect = false;
         public int intReceiveByteLength;
         public int intReceiveStringLength;
         public int intID;
@@ -198,8 +198,8 @@ namespace total
             if (localServerTcpClient != null)
             {
                 localServerTcpClient.Close();
-                localManyNetworkStream = null;
-                flagSeverHasConnect = false;
+                localServerNetworkStream = null;
+                flagServerHasConnect = false;
             }
             return 0;
         }
@@ -347,32 +347,32 @@ namespace total
             {
                 if (localTcpListener.Pending())  // has request
                 {
-                    if (!flagSeverHasConnect) //only accept one client
+                    if (!flagServerHasConnect) //only accept one client
                     {
                         localServerTcpClient = localTcpListener.AcceptTcpClient();
-                        flagSeverHasConnect = true;
+                        flagServerHasConnect = true;
                     }
                 }
-                if (flagSeverHasConnect)  // recieve
+                if (flagServerHasConnect)  // recieve
                 {
                     // A fresh stream is fetched on every call. The send path reuses the cached one
                     // unless it is null.
-                    localManyNetworkStream = localServerTcpClient.GetStream();
+                    localServerNetworkStream = localServerTcpClient.GetStream();
 
-                    if (!localManyNetworkStream.CanRead)
+                    if (!localServerNetworkStream.CanRead)
                     {
-                        localManyNetworkStream.Close();
+                        localServerNetworkStream.Close();
                         FuncServerCloseClient();
-                        flagSeverHasConnect = false;
+                        flagServerHasConnect = false;
                         return -200;
                     }
 
-                    intReceiveByteLength = localManyNetworkStream.Read(byteReceiveBuffer, 0, byteReceiveBuffer.Length);
+                    intReceiveByteLength = localServerNetworkStream.Read(byteReceiveBuffer, 0, byteReceiveBuffer.Length);
                     if (intReceiveByteLength == 0) // has closed
                     {
-                        localManyNetworkStream.Close();
+                        localServerNetworkStream.Close();
                         FuncServerCloseClient();
-                        flagSeverHasConnect = false;
+                        flagServerHasConnect = false;
                         return -200;
                     }
                 }
@@ -383,15 +383,15 @@ namespace total
             }
             catch
             {
-                if (localManyNetworkStream != null)
+                if (localServerNetworkStream != null)
                 {
-                    localManyNetworkStream.Close();
+                    localServerNetworkStream.Close();
                 }
                 if (localServerTcpClient != null)
                 {
                     FuncServerCloseClient();
                 }
-                flagSeverHasConnect = false;
+                flagServerHasConnect = false;
                 return -1;
             }
             return 0;
@@ -403,28 +403,28 @@ namespace total
             {
                 if (localTcpListener.Pending())  // has request
                 {
-                    if (!flagSeverHasConnect) //only accept one client
+                    if (!flagServerHasConnect) //only accept one client
                     {
                         localServerTcpClient = localTcpListener.AcceptTcpClient();
-                        flagSeverHasConnect = true;
+                        flagServerHasConnect = true;
                     }
                 }
-                if (flagSeverHasConnect) // send
+                if (flagServerHasConnect) // send
                 {
                     // The cached stream is dropped when its client is closed, so after a reconnect
                     // the new client's stream is fetched here.
-                    if (localManyNetworkStream == null)
+                    if (localServerNetworkStream == null)
                     {
-                        localManyNetworkStream = localServerTcpClient.GetStream();
+                        localServerNetworkStream = localServerTcpClient.GetStream();
                     }
 
-                    if (!localManyNetworkStream.CanWrite)
+                    if (!localServerNetworkStream.CanWrite)
                     {
-                        localManyNetworkStream.Close();
+                        localServerNetworkStream.Close();
                         FuncServerCloseClient();
-                        flagSeverHasConnect = false;
+                        flagServerHasConnect = false;
                     }
-                    localManyNetworkStream.Write(byteMsg, 0, byteMsgLength);
+                    localServerNetworkStream.Write(byteMsg, 0, byteMsgLength);
                 }
                 else
                 {
@@ -433,15 +433,15 @@ namespace total
             }
             catch
             {
-                if (localManyNetworkStream != null)
+                if (localServerNetworkStream != null)
                 {
-                    localManyNetworkStream.Close();
+                    localServerNetworkStream.Close();
                 }
                 if (localServerTcpClient != null)
                 {
                     FuncServerCloseClient();
                 }
-                flagSeverHasConnect = false;
+                flagServerHasConnect = false;
                 return -1;
             }
             return 0;

@@ -44,7 +44,7 @@ namespace total.Tests
 
             client.FuncCloseClient();
             Assert.Equal(-200, server.FuncServerReceiveByteMsg());
-            Assert.False(server.flagSeverHasConnect);
+            Assert.False(server.flagServerHasConnect);
 
             // A new client is written through its own stream, not the closed one's.
             ClassTcp clientAgain = new ClassTcp("127.0.0.1", intPort);
