@@ -170,13 +170,13 @@ namespace total
             }
         }
 
-        public int FuncReceiveByteMsgByTimeout(int intTimeoutSec)
+        public int FuncReceiveByteMsgByTimeout(int intTimeoutMS)
         {
             if (localIPEndPoint != null)
             {
-                // ReceiveTimeout is in milliseconds, so intTimeoutSec acts as milliseconds; 0
-                // means wait forever. The setting stays on the socket for later plain receives.
-                localUdpClient.Client.ReceiveTimeout = intTimeoutSec;
+                // ReceiveTimeout is in milliseconds, and 0 means wait forever. The setting stays on
+                // the socket for later plain receives.
+                localUdpClient.Client.ReceiveTimeout = intTimeoutMS;
                 try
                 {
                     byteReceiveBuffer = localUdpClient.Receive(ref localIPEndPoint);
@@ -184,9 +184,8 @@ namespace total
                 }
                 catch (SocketException e)
                 {
-                    // 10060 is WSAETIMEDOUT, a timeout with no datagram, which is reported
-                    // separately from real errors.
-                    if (e.ErrorCode == 10060)
+                    // A timeout with no datagram is reported separately from real errors.
+                    if (e.SocketErrorCode == SocketError.TimedOut)
                     {
                         return -999; //not error
                     }
@@ -203,11 +202,11 @@ namespace total
             }
         }
 
-        public int FuncReceiveStringMsgByTimeout(int intTimeoutSec, ref string strMsg)
+        public int FuncReceiveStringMsgByTimeout(int intTimeoutMS, ref string strMsg)
         {
             if (localIPEndPoint != null)
             {
-                localUdpClient.Client.ReceiveTimeout = intTimeoutSec;
+                localUdpClient.Client.ReceiveTimeout = intTimeoutMS;
                 try
                 {
                     byteReceiveBuffer = localUdpClient.Receive(ref localIPEndPoint);
@@ -215,7 +214,7 @@ namespace total
                 catch (SocketException e)
                 {
                     // A timeout with no datagram gives -999, as in FuncReceiveByteMsgByTimeout.
-                    if (e.ErrorCode == 10060)
+                    if (e.SocketErrorCode == SocketError.TimedOut)
                     {
                         return -999; //not error
                     }
@@ -258,13 +257,13 @@ namespace total
             return 0;
         }
 
-        public int FuncSendByteMsg(byte[] byteMsg, int intLenOfbyteMsg, string strParaOppositeIP, int intParaOppositPort)
+        public int FuncSendByteMsg(byte[] byteMsg, int intLenOfbyteMsg, string strParaOppositeIP, int intParaOppositePort)
         {
             // Without a listener, or with a closed one, the message goes through the socket of
             // FuncCreateConnect.
             if (localUdpClient == null || localUdpClient.Client == null)
             {
-                int i = FuncCreateConnect(strParaOppositeIP, intParaOppositPort);
+                int i = FuncCreateConnect(strParaOppositeIP, intParaOppositePort);
                 if (i != 0)
                 {
                     return i;
@@ -280,7 +279,7 @@ namespace total
                 }
                 else
                 {
-                    localUdpClient.Send(byteMsg, intLenOfbyteMsg, strParaOppositeIP, intParaOppositPort);
+                    localUdpClient.Send(byteMsg, intLenOfbyteMsg, strParaOppositeIP, intParaOppositePort);
                 }
             }
             catch
@@ -290,11 +289,11 @@ namespace total
             return 0;
         }
 
-        public int FuncSendStringMsg(string strMsg, string strParaOppositeIP, int intParaListenPort)
+        public int FuncSendStringMsg(string strMsg, string strParaOppositeIP, int intParaOppositePort)
         {
             byte[] byteMsgToBeSend = System.Text.Encoding.ASCII.GetBytes(strMsg);
             int SendByteLength = byteMsgToBeSend.Length;
-            return FuncSendByteMsg(byteMsgToBeSend, SendByteLength, strParaOppositeIP, intParaListenPort);
+            return FuncSendByteMsg(byteMsgToBeSend, SendByteLength, strParaOppositeIP, intParaOppositePort);
         }
 
 
