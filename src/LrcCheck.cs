@@ -15,7 +15,7 @@ namespace total
         }
         private byte GetCheckCode(char[] pSendBuf, int nEnd)
         {
-            byte bSum = (byte)0;
+            byte bSum = 0;
             char[] chTmp = new char[4];
             int intDe;
             for (int intCounter = 1; intCounter < nEnd; intCounter += 2)
@@ -38,7 +38,7 @@ namespace total
             
             // Set by FuncDecodeLine to the number of two-character pairs, which decides how many
             // bytes are parsed.
-            int intComputerModel = 0;
+            int intPartNum = 0;
             string strTmp=ParaStrSource;
             ClassFormat FormatExchange1 = new ClassFormat();
 
@@ -46,15 +46,15 @@ namespace total
             FormatExchange1.FuncPressAndReplaceFormatLine(ref strTmp, " ", "", 0);
 
             //按字节存储，双字符组合，将其分解
-            FormatExchange1.FuncDecodeLine(strTmp, "", 2, ref intComputerModel);
+            FormatExchange1.FuncDecodeLine(strTmp, "", 2, ref intPartNum);
 
-            byte[] bytTmp1 = new byte[intComputerModel];
-            for (int i = 0; i < intComputerModel; i++)
+            byte[] bytTmp1 = new byte[intPartNum];
+            for (int i = 0; i < intPartNum; i++)
             {
                 // Each pair must be valid hex, or Convert.ToByte throws.
                 bytTmp1[i] = System.Convert.ToByte(FormatExchange1.strElement[i], 16);
             }
-            return LRC8(bytTmp1, intComputerModel);
+            return LRC8(bytTmp1, intPartNum);
         }
         /// <summary>
         /// 计算校验码
@@ -107,7 +107,7 @@ namespace total
         /// <returns></returns>
         public static bool FuncCheckLRC(byte[] ParaByteReceiveBuf, int ParaintBeginPos, int ParaIntDataLength, bool ParaFlagMotoMode)
         {
-            ushort usLRCReceived = 0;
+            ushort usLRCComputed = 0;
 
             // The last two characters are the received check code, so more than two must follow
             // the start position.
@@ -137,16 +137,16 @@ namespace total
             //按字节存储，双字符组合，将其分解
             FormatExchange1.FuncDecodeLine(strTmp, "", 2, ref intIgnore);
 
-            usLRCReceived = LRC8(strTmp, strTmp.Length);
+            usLRCComputed = LRC8(strTmp, strTmp.Length);
 
             if (!ParaFlagMotoMode)
             {
                 // The two characters are read as hex digits, '0' to '9' and 'A' to 'F', before they
                 // are compared with the high and low halves of the computed code.
                 if (FuncHexDigit(ParaByteReceiveBuf[ParaIntDataLength - 2]) !=
-                    (byte)(usLRCReceived / 16) ||
+                    (byte)(usLRCComputed / 16) ||
                     FuncHexDigit(ParaByteReceiveBuf[ParaIntDataLength - 1]) !=
-                    (byte)(usLRCReceived % 16))
+                    (byte)(usLRCComputed % 16))
                     return false;
                 else
                     return true;
@@ -156,9 +156,9 @@ namespace total
                 // In Motorola mode the low half is read from the first character and the high half
                 // from the second.
                 if (FuncHexDigit(ParaByteReceiveBuf[ParaIntDataLength - 1]) !=
-                    (byte)(usLRCReceived / 16) ||
+                    (byte)(usLRCComputed / 16) ||
                     FuncHexDigit(ParaByteReceiveBuf[ParaIntDataLength - 2]) !=
-                    (byte)(usLRCReceived % 16))
+                    (byte)(usLRCComputed % 16))
                     return false;
                 else
                     return true;
