@@ -187,7 +187,7 @@ namespace total
         /// stored without being counted, so ParaIntLineNO counts only the pieces that end in a
         /// separator.
         /// </summary>
-        public void FuncRepeatDecodeLine(string strLine, char strSplit, ref int ParaIntLineNO)
+        public void FuncRepeatDecodeLine(string strLine, char chSplit, ref int ParaIntLineNO)
         {
             FuncInitElementGroup(strNone);
             int pos = 0;
@@ -196,7 +196,7 @@ namespace total
 
             for (int i = 0; i < MAX_STR_ELEMENT_NUM; i++)
             {
-                pos = strTemp.IndexOf(strSplit);
+                pos = strTemp.IndexOf(chSplit);
                 if (pos < 0) //无字符串
                 {
                     if (strTemp.Trim() != "")
@@ -214,9 +214,9 @@ namespace total
                     strElement[i] = strTemp.Substring(0, pos).Trim();
                     strTemp = strTemp.Substring(pos + 1);
                 }
-                // Trimmed pieces can never contain strSplit, so this check does not match pieces
+                // Trimmed pieces can never contain chSplit, so this check does not match pieces
                 // produced by the split above.
-                if (strElement[i] == strSplit.ToString())
+                if (strElement[i] == chSplit.ToString())
                 {
                     i--;
                 }
