@@ -189,7 +189,7 @@ namespace total
 
             // A driver result of 0xffffffff is reported as -1; any other count is returned as
             // received.
-            if (intCANRecNum == (uint)(0xffffffff))
+            if (intCANRecNum == 0xffffffff)
                 return -1;
             else
                 return Convert.ToInt32(intCANRecNum);

@@ -240,9 +240,8 @@ namespace total
                         }
                     }
                 }
-                catch (Exception ex)
+                catch
                 {
-                    string s = ex.Message;
                 }
 
             }
@@ -289,9 +288,8 @@ namespace total
                         }
                     }
                 }
-                catch (Exception ex)
+                catch
                 {
-                    string s = ex.Message;
                 }
 
             }
