@@ -20,7 +20,7 @@ namespace total
         bool flagChangeAim;
         ClassTypeConvert myTypeconvert = new ClassTypeConvert();
         public static int intGrow = 0;
-        public static int intGraphSingIndex = 0;
+        public static int intGraphSigIndex = 0;
         public static int MAX_Abscissa_LEN = 100;
         public static int MAX_batch_LEN = 100;
         public static int intGraphSleepTime = 100;
@@ -264,7 +264,7 @@ namespace total
         }
         #endregion
         /// <summary>
-        /// intGraphSingIndex keeps the last matching index. If nothing matches, it keeps its
+        /// intGraphSigIndex keeps the last matching index. If nothing matches, it keeps its
         /// previous value.
         /// </summary>
         private void checkBox_showGraph_CheckedChanged(object sender, EventArgs e)
@@ -275,7 +275,7 @@ namespace total
                 if ((ClassFileAnalysis.myCanSig[i].message_id == Convert.ToUInt64(comboBox_CanID.Text, 16)) &&
                     (ClassFileAnalysis.myCanSig[i].signal_name.Trim() == comboBox_sigName.Text.Trim()))
                 {
-                    intGraphSingIndex = i;
+                    intGraphSigIndex = i;
                 }
             }
             if (checkBox_showGraph.Checked)

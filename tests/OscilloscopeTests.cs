@@ -41,7 +41,7 @@ namespace total.Tests
                 CheckBox checkBox = Ui.Get<CheckBox>(scope, "checkBox_showGraph");
                 checkBox.Checked = true;
                 Assert.True(Main.flagGraphON);
-                Assert.Equal(0, OscilloscopeForm.intGraphSingIndex);
+                Assert.Equal(0, OscilloscopeForm.intGraphSigIndex);
                 Assert.False(comboBox_CanID.Enabled);
 
                 Series series = Ui.Get<Chart>(scope, "chart1").Series[0];
