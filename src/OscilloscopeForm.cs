@@ -72,7 +72,6 @@ namespace total
         /// </summary>
         void showGraph()
         {
-            Random rd = new Random();
             while (true)
             {
                 if (!checkBox_showGraph.Checked)
@@ -95,7 +94,6 @@ namespace total
                     {
                         sum++;
                         asum+=MAX_batch_LEN;
-                        DateTime newDate = DateTime.Now;
                         // Returning here ends the plotting thread for good, not just this pass.
                         if (chart1.Series.Count <= 0)
                         {
@@ -123,7 +121,6 @@ namespace total
                                 if (asum>MAX_batch_LEN)
                                 {
                                     double d1;
-                                    d1 = chart1.ChartAreas[0].AxisX.Maximum;
                                     d1 = ((sum/MAX_batch_LEN)+1)*MAX_batch_LEN;
                                     chart1.ChartAreas[0].AxisX.Interval = d1 /MAX_batch_LEN;
                                 }
@@ -175,20 +172,18 @@ namespace total
 
 
                     Series series = chart1.Series[i];
-                    string aa = dbleNewData.ToString();
-                    series.Points.AddXY(newDate, aa);
+                    series.Points.AddXY(newDate, dbleNewData.ToString());
 
                     if (comboBox1.SelectedItem.ToString() == "OverView")
                     {
                         chart1.ChartAreas[0].AxisX.ScaleView.Position = 1;
                         // Example: with integer division, sum=250 gives d=(2+1)*100=300, so
                         // Interval=3 and the label spacing grows with the history.
-                        if (sum > 100)
+                        if (sum > MAX_Abscissa_LEN)
                         {
                             double d;
-                            d = chart1.ChartAreas[0].AxisX.Maximum;
-                            d = ((sum / 100) + 1) * 100;
-                            chart1.ChartAreas[0].AxisX.Interval = d / 100;
+                            d = ((sum / MAX_Abscissa_LEN) + 1) * MAX_Abscissa_LEN;
+                            chart1.ChartAreas[0].AxisX.Interval = d / MAX_Abscissa_LEN;
                         }
                         // The view is 1% wider than the point count so all points fit, e.g. 250
                         // points give Size 252.5.
@@ -197,7 +192,7 @@ namespace total
                     if (comboBox1.SelectedItem.ToString() == "Follow")
                     {
                         chart1.ChartAreas[0].AxisX.Interval = 1;
-                        chart1.ChartAreas[0].AxisX.ScaleView.Size = 100;
+                        chart1.ChartAreas[0].AxisX.ScaleView.Size = MAX_Abscissa_LEN;
                         // Until 100 points exist the view stays at the start. After that it trails
                         // the newest point, e.g. sum=250 gives Position 150.
                         if (sum <= chart1.ChartAreas[0].AxisX.ScaleView.Size)
@@ -226,7 +221,7 @@ namespace total
         {
             int i = 0;
             // Sized to the signal count, since there cannot be more matches than signals.
-            int[] index = new int[(int)Main.intCtpSGLines];
+            int[] index = new int[Main.intCtpSGLines];
             for (int j = 0; j < Main.intCtpSGLines; j++)
             {
                 // Convert.ToUInt64 with base 16 accepts the "0x" prefix added in
@@ -269,7 +264,7 @@ namespace total
         /// </summary>
         private void checkBox_showGraph_CheckedChanged(object sender, EventArgs e)
         {
-            int i = 0, k = 0;
+            int i = 0;
             for (i = 0; i < Main.intSGLines; i++)
             {
                 if ((ClassFileAnalysis.myCanSig[i].message_id == Convert.ToUInt64(comboBox_CanID.Text, 16)) &&
@@ -401,9 +396,9 @@ namespace total
             chart1.BorderlineWidth = 2;
             chart1.BorderSkin.SkinStyle = BorderSkinStyle.Emboss;
         }
-        private void AddSeries(string seriersName, Color serierscolor)//增加序列
+        private void AddSeries(string seriesName, Color seriesColor)//增加序列
         {
-            Series series = new Series(seriersName);
+            Series series = new Series(seriesName);
 
             series.ChartType = SeriesChartType.Line;//图形类型,折线图
             // X positions are point indexes, not the time values. That is why ScaleView Position
@@ -413,7 +408,7 @@ namespace total
             series.MarkerStyle = MarkerStyle.Circle;
             series.MarkerColor = Color.Black;
             series.MarkerSize = 3;
-            series.Color = serierscolor;
+            series.Color = seriesColor;
             series.BorderWidth = 1;
             series.CustomProperties = "PointWidth=1";
             series.IsValueShownAsLabel = false;//不显示数值标签

@@ -109,7 +109,6 @@ namespace System.Windows.Forms.DataVisualization.Charting
         public DateTimeIntervalType IntervalType { get; set; }
         public TextOrientation TextOrientation { get; set; }
         public double Crossing { get; set; }
-        public double Maximum { get; set; } = double.NaN;
     }
 
     public class ChartArea
